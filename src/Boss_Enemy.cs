@@ -284,15 +284,15 @@ public class Boss_Enemy : Enemy
         yield return new WaitForSeconds(0.5f);
         HardStopMove();
         Instantiate(explosionEffect, transform.position + new Vector3(0,35,15), Quaternion.identity);
-        atomLoopSource= soundMgr.GetCreatedPfCASourceWithParent(transform.position + new Vector3(0,40,-20), gameObject, 50);
+        atomSource = soundMgr.GetCreatedPfCASourceWithParent(transform.position + new Vector3(0,40,-20), gameObject, 50);
         atomSource.Play();
         yield return new WaitForSeconds(1.0f);
         Instantiate(explosionEffect, transform.position + new Vector3(0,35,15), Quaternion.identity);
-        atomLoopSource= soundMgr.GetCreatedPfCASourceWithParent(transform.position + new Vector3(0,40,-20), gameObject, 50);
+        atomSource = soundMgr.GetCreatedPfCASourceWithParent(transform.position + new Vector3(0,40,-20), gameObject, 50);
         atomSource.Play();
         yield return new WaitForSeconds(1.0f);
         Instantiate(explosionEffect, transform.position + new Vector3(0,35,15), Quaternion.identity);
-        atomLoopSource= soundMgr.GetCreatedPfCASourceWithParent(transform.position + new Vector3(0,40,-20), gameObject, 50);
+        atomSource = soundMgr.GetCreatedPfCASourceWithParent(transform.position + new Vector3(0,40,-20), gameObject, 50);
         atomSource.Play();
         goalmovie.SetActive(true);
         Destroy(gameObject);
@@ -514,7 +514,7 @@ public class Boss_Enemy : Enemy
     {
         // Fixed height 20 keeps the boss facing the tree with little pitch.
         Vector3 pos = new Vector3(pinosTreePos.x, 20, pinosTreePos.z);
-        LookAt(pos);
+        LookAt(pos, rotSpeed);
     }
 
     // 被ダメ処理

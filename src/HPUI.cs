@@ -75,6 +75,6 @@ public class HPUI : HPGage
                 leafUI[i].color = Color.gray;
             }
         }
-        currentHP = beforeHP;
+        beforeHP = currentHP;
     }
 }

@@ -337,7 +337,7 @@ public class PIvyMover : MonoBehaviour
             }
         }
         Vector3 targetPos = grapplePoint - nowPos;
-        targetPos = Vector3.ClampMagnitude(targetPos, 1.0f) * (pStatus.grapplingSpeed * speedRate);
+        targetPos = Vector3.ClampMagnitude(targetPos, 1.0f) * (pStatus._grapplingSpeed * speedRate);
         // The steering target is the desired velocity minus the current one, so the force below
         // closes the whole gap in one physics step.
         targetPos -= rb.velocity;

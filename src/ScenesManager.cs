@@ -93,7 +93,7 @@ public class ScenesManager : MonoBehaviour
 	{
 		// Camera.mainはカメラを探索するため、そこからの位置を持ってきて音を流す、Camera.mainの方が早いから
 		Vector3 vec = Camera.main.transform.position;
-		atomSource = soundMgr.GetCreatedPfCASource(vec);
+		atomSource = soundMgr.GetCreatedPfCASource(vec, 0);
 		atomSource.Play();
 	}
 

@@ -179,7 +179,7 @@ public class SniperEnemy : Enemy
 		
 		if (attackTime <= 0)
 		{
-			if (enemyState == EnemyState.Move || enemyState == EnemyState.AttackAffter || enemyState == EnemyState.Idle)
+			if (enemyState == EnemyState.Move || enemyState == EnemyState.AttackAffter || enemyState == EnemyState.Stay)
 			{
 				canAttack = true;
 			}

@@ -13,6 +13,25 @@ public class SoundManager_01 : MonoBehaviour
         BGM,
         SFX,     
     }
+
+    /// <summary>
+    /// SFX cue ids of the sounds that scripts play by name.
+    /// </summary>
+    public enum SEType
+    {
+        SE_PASS_LOOP = 1,
+        SE_CLOUD_TOUCHED = 2,
+        SE_POWER_UP = 3,
+        SE_POWER_COMPLETE = 9,
+        SE_CC = 11,
+        SE_ATTACKED = 12,
+        SE_PAUSE = 13,
+        SE_DAMAGED = 15,
+        SE_UNPAUSE = 16,
+        SE_PAUSE_T = 17,
+        SE_PASS = 18,
+        SE_PAUSE_F = 20,
+    }
     public CriWare.CriAtom atom;
     public GameObject audioSourcePrefab_object;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class TackleEnemyEyeTest : MonoBehaviour
+public class EnemyEye : MonoBehaviour
 {
 	public SkinnedMeshRenderer eyeRend;
 

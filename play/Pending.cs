@@ -1,0 +1,5 @@
+public static partial class Scenes
+{
+    private static void FinalStage() { }
+    private static void Prototype() { }
+}
