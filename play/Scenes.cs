@@ -116,7 +116,7 @@ public static partial class Scenes
         var slider = Add<Slider>(Ui("LoadSlider", loadUI));
         Add<ScenesManager>(manager, "SceneList", new List<string> { "TitleScene2", "Stage", "FinalStage", "Prototype" }, "loadUI", loadUI, "slider", slider, "titleMenu", titleMenu);
         Add<SettingManager>(Obj("SettingManager"), "sensitivity", 5f);
-        var camera = Obj("Main Camera", 0f, 2f, -6f);
+        var camera = Obj("MainCamera", 0f, 2f, -6f);
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
     }
@@ -218,7 +218,7 @@ public static partial class Scenes
         player.tag = "Player";
         player.layer = 2;
         Obj("Model", parent: player).AddComponent<MeshRenderer>();
-        var free = CameraRig(player, 0.1f);
+        var free = CameraRig(player, 0.08f);
         var hud = BuildHud(free);
         var start = Obj("StartPoint", x, y, z);
 
@@ -245,7 +245,7 @@ public static partial class Scenes
             "comboCountText", hud.comboCount, "comboText", hud.comboText, "canvas", hud.fade, "startFadeTime", 0.5f, "startPoint", start.transform,
             "damagePanel", hud.damage, "alphaDamagePanel", 0.5f);
         Add<PMover>(player, "upForce", 8f, "flontForce", 20f, "upKnockBackForce", 1f, "backKnockBackForce", 2f, "knockBackPower", 8f);
-        Add<PIvyMover>(player, "grappleDist", 60f, "grappleEndDist", 2f, "acceleratingDist", 5f, "ivyDivision", 8, "ivyHead", ivyHead,
+        Add<PIvyMover>(player, "grappleDist", 60f, "grappleEndDist", 0.5f, "acceleratingDist", 5f, "ivyDivision", 8, "ivyHead", ivyHead,
             "ivyHeadPrefab", Engine.MakePrefab(ivyHeadPrefab), "ivyRoot", ivyRoot.transform, "ropePrefab", Engine.MakePrefab(rope),
             "acceralationParticle", particle, "moreAcceralationParticle", moreParticle, "freeLookCam", free, "target", hud.reticle, "bossEnemy", boss);
         Add<PEnhancer>(player, "powerUpEffect", powerUp, "changeFOVTime", 30f, "freeLookCamera", free, "posproTest", hud.pospro);

@@ -151,11 +151,12 @@ public static partial class Scenes
     }
 
     // The goal movie: inactive until the goal; a timeline, then the Title and Next buttons.
-    private static void GoalMovie(GameObject player, TimeManager time, int next)
+    private static GameObject GoalMovie(GameObject player, TimeManager time, int next)
     {
         var canvas = GameObject.Find("Canvas");
         var movie = Inactive(Obj("ProtoGoalMovie"));
         Add<ProtoGoalMovie>(movie, "isGoNext", true, "nextSceneNum", next, "pinos", player, "playableDirector", movie.AddComponent<PlayableDirector>(),
             "timeMgr", time, "time", 6f, "titleButton", Inactive(Ui("TitleButton", canvas)), "nextButton", Inactive(Ui("NextButton", canvas)));
+        return movie;
     }
 }
