@@ -68,6 +68,12 @@ public class DummyEnemy : Enemy
         {
             mode= 0;
         }
+    }
+
+    // Pauses follow timeScale here, since FixedUpdate does not run while timeScale is 0.
+    protected override void Update()
+    {
+        base.Update();
         if(atomLoopSource == null)
         {
             return;

@@ -1,0 +1,117 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// J18 to J23: the enemies of Stage.
+public class EnemyTests
+{
+    [Fact]
+    public void EnemyBarFacesTheCameraAndAttackingTouchCostsAttackPower()
+    {
+        World.Load("Stage", "10\nset FreeLookCamera CinemachineFreeLook.m_XAxis.Value 90\nplace Pinos 45 0 0\n70");
+        var bar = World.Find("ClassTestEnemy").transform.GetChild(0);
+        Assert.Equal(World.Find("MainCamera").transform.rotation, bar.rotation);
+        Assert.Equal(3f, bar.GetChild(0).GetComponent<Slider>().value);
+        World.Run("3 Mouse0\n60");
+        Assert.Equal(2f, bar.GetChild(0).GetComponent<Slider>().value);
+        Assert.Equal(1, World.Get<PStatus>("Pinos").comboCount);
+    }
+
+    [Fact]
+    public void ClassTestPatternsMoveAndTurnTheEnemy()
+    {
+        World.Load("Stage", "10\nset ClassTestEnemy EnemyClassTest.movePattern 0\nset ClassTestEnemy EnemyClassTest.moveReload true\n30");
+        Assert.InRange(World.Get<Rigidbody>("ClassTestEnemy").velocity.x, -2f, -1.8f);
+        Assert.False(World.Field<bool>(World.Get<EnemyClassTest>("ClassTestEnemy"), "moveReload"));
+        World.Run("set ClassTestEnemy EnemyClassTest.movePattern 3\nset ClassTestEnemy EnemyClassTest.moveReload true\n5");
+        Assert.Equal(0f, World.Get<Rigidbody>("ClassTestEnemy").velocity.x, 2);
+        World.Run("set ClassTestEnemy EnemyClassTest.movePattern 6\nset ClassTestEnemy EnemyClassTest.moveReload true\n60");
+        float turned = World.Find("ClassTestEnemy").transform.eulerAngles.y;
+        Assert.InRange(turned, 45f, 55f);
+        World.Run("set ClassTestEnemy EnemyClassTest.movePattern 7\nset ClassTestEnemy EnemyClassTest.moveReload true\n60");
+        Assert.InRange(World.Find("ClassTestEnemy").transform.eulerAngles.y, turned, turned + 1.1f);
+    }
+
+    [Fact]
+    public void DummyEnemyHoldsNearThePlayerDriftsHomeAndExplodes()
+    {
+        World.Load("Stage", "10\nplace Pinos 64 0 40\nplace DummyEnemy 62 1.5 30\n60");
+        Assert.Equal(62f, World.Position("DummyEnemy").x, 1);
+        World.Run("place Pinos 0 0 0\n60");
+        Assert.InRange(World.Position("DummyEnemy").x, 60.5f, 61.5f);
+        World.Run("300");
+        Assert.InRange(World.Position("DummyEnemy").x, 60f, 60.55f);
+        var hover = World.Find("DummyEnemy").GetComponentInChildren<CriWare.CriAtomSource>();
+        Assert.True(hover.isPlaying);
+        World.Run("1 Escape\n2");
+        Assert.True(hover.paused);
+        World.Run("click PauseCtrl PauseCtrl.BTG\n2");
+        Assert.False(hover.paused);
+        World.Run("set DummyEnemy DummyEnemy.hp 0\n5");
+        Assert.Equal(0, World.Objects("DummyEnemy"));
+        Assert.Equal(1, World.Objects("ExplosionEffect(Clone)"));
+        Assert.Equal(1, World.Count("SFX/EnemyExplosion (cue 19)"));
+    }
+
+    [Fact]
+    public void ShieldEnemyPatrolsStopsAtTheEdgeAndOnL()
+    {
+        World.Load("Stage", "90");
+        Assert.True(World.Position("ShieldEnemy").x > 151.5f);
+        World.Run("60");
+        Assert.Equal(1, World.Count("] Stop"));
+        World.Run("330");
+        Assert.True(World.Count("] move") >= 2);
+        World.Run("4\n1 L\n10");
+        Assert.Equal(2, World.Count("] Stop"));
+        Assert.True(World.Get<Rigidbody>("ShieldEnemy").velocity.magnitude < 0.01f);
+        World.Run("set ShieldEnemy ShieldEnemy.hp 0\n5");
+        Assert.Equal(0, World.Objects("ShieldEnemy"));
+    }
+
+    [Fact]
+    public void ShieldGuardDefendsAttacksAndLosesItsShield()
+    {
+        World.Load("Stage", "720\nplace Shield_Enemy 60 1 -30\nset FreeLookCamera CinemachineFreeLook.m_XAxis.Value 180\nplace Pinos 60 0 -10\n10\n3 Mouse0\n25");
+        var guard = World.Get<Shield_Enemy>("Shield_Enemy");
+        Assert.Equal(Enemy.EnemyState.Defence, guard.enemyState);
+        World.Run("35");
+        Assert.Equal(1, World.Count("SFX/ShieldHit (cue 23)"));
+        Assert.Equal(Enemy.EnemyState.AttackBefore, guard.enemyState);
+        World.Run("45");
+        Assert.Equal(Enemy.EnemyState.Attack, guard.enemyState);
+        Assert.Equal(1, World.Count("counter!"));
+        World.Run("25");
+        Assert.Equal(Enemy.EnemyState.AttackAffter, guard.enemyState);
+        World.Run("40");
+        Assert.NotEqual(Enemy.EnemyState.AttackAffter, guard.enemyState);
+        Assert.True(World.Get<SkinnedMeshRenderer>("EyeR").material.IsKeywordEnabled("_EMISSION"));
+        World.Run("set Shield ShieldScript.breakTime 0\n2");
+        Assert.False(World.Find("Shield").activeSelf);
+        Assert.Equal(1, World.Count("SFX/ShieldBreak (cue 28)"));
+    }
+
+    [Fact]
+    public void SniperAimsThenFiresAtThePlayer()
+    {
+        World.Load("Stage", "place Pinos 60 0 40\n200");
+        var line = World.Get<LineRenderer>("ShootPoint");
+        Assert.True(line.enabled);
+        Assert.True(Vector3.Distance(World.Position("Pinos"), line.positions[1]) < 0.01f);
+        World.Run("60");
+        Assert.False(line.enabled);
+        var bullet = World.Find("Bullet(Clone)");
+        Assert.True(Vector3.Dot(bullet.GetComponent<Rigidbody>().velocity.normalized, (World.Position("Pinos") - World.Position("ShootPoint")).normalized) > 0.9f);
+        World.Run("120");
+        Assert.Equal(1, World.Objects("Bullet(Clone)"));
+    }
+
+    [Fact]
+    public void GuidedMissileHomesAndBreaksOnContact()
+    {
+        World.Load("Stage", "place GuidedMissile 0 5 -20\n240");
+        Assert.True(World.Position("GuidedMissile").magnitude < 7f);
+        World.Run("60");
+        Assert.Equal(0, World.Objects("GuidedMissile"));
+    }
+}
