@@ -114,4 +114,29 @@ public class EnemyTests
         World.Run("60");
         Assert.Equal(0, World.Objects("GuidedMissile"));
     }
+
+    [Fact]
+    public void TimedMovesRunOutAndDoNotOverrideARunningMove()
+    {
+        World.Load("Stage", "10\nset ClassTestEnemy EnemyClassTest.movePattern 2\nset ClassTestEnemy EnemyClassTest.moveReload true\n60");
+        Assert.InRange(World.Get<Rigidbody>("ClassTestEnemy").velocity.x, 1.8f, 2f);
+        World.Run("270");
+        Assert.True(World.Get<Rigidbody>("ClassTestEnemy").velocity.magnitude < 0.01f);
+        World.Run("set ClassTestEnemy EnemyClassTest.movePattern 0\nset ClassTestEnemy EnemyClassTest.moveReload true\n5");
+        World.Run("set ClassTestEnemy EnemyClassTest.movePattern 2\nset ClassTestEnemy EnemyClassTest.moveReload true\n30");
+        Assert.True(World.Get<Rigidbody>("ClassTestEnemy").velocity.x < -1.8f);
+    }
+
+    [Fact]
+    public void EnemyDamageWaitsOutItsCooldown()
+    {
+        World.Load("Stage", "10");
+        var enemy = World.Get<DummyEnemy>("DummyEnemy");
+        enemy.Damage(1);
+        enemy.Damage(1);
+        Assert.Equal(1, World.Field<int>(enemy, "hp"));
+        World.Run("35");
+        enemy.Damage(1);
+        Assert.Equal(0, World.Field<int>(enemy, "hp"));
+    }
 }

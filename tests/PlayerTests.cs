@@ -160,4 +160,59 @@ public class PlayerTests
         Assert.Equal(2, World.Count("SFX/PassLeaf (cue 18)"));
         Assert.False(World.Sound("PassLeafLoop").isPlaying);
     }
+
+    [Fact]
+    public void DamageIsIgnoredDuringTheCooldownAndWhileGrappling()
+    {
+        World.Load("Stage", "70");
+        var status = World.Get<PStatus>("Pinos");
+        status.Damage(2);
+        status.Damage(2);
+        Assert.Equal(8f, status._life);
+        World.Run("70");
+        World.Get<PState>("Pinos").isDuringGrapple = true;
+        status.Damage(2);
+        Assert.Equal(8f, status._life);
+        World.Get<PState>("Pinos").isDuringGrapple = false;
+        status.Damage(2);
+        Assert.Equal(6f, status._life);
+    }
+
+    [Fact]
+    public void LeavesTurnGrayDownToTheLifeAndGreenOnlyAtTen()
+    {
+        World.Load("Stage", "10\nset Pinos PStatus._life 1\n1");
+        Assert.Equal(Color.green, World.Get<Image>("Leaf0").color);
+        Assert.Equal(Color.gray, World.Get<Image>("Leaf1").color);
+        World.Run("set Pinos PStatus._life 0\n1");
+        Assert.Equal(Color.gray, World.Get<Image>("Leaf0").color);
+        World.Run("set Pinos PStatus._life 9.5\n1");
+        Assert.Equal(Color.gray, World.Get<Image>("Leaf9").color);
+        World.Run("set Pinos PStatus._life 10\n1");
+        Assert.Equal(Color.green, World.Get<Image>("Leaf9").color);
+    }
+
+    [Fact]
+    public void FallingUnderTheStageRespawnsThePlayerOnce()
+    {
+        World.Load("Stage", "10\nplace Pinos 150 -49 50\n40");
+        Assert.Equal(1, World.Count("SFX/Respawn (cue 30)"));
+        World.Run("120");
+        Assert.Equal(1, World.Count("SFX/Respawn (cue 30)"));
+        Assert.Equal(0f, World.Position("Pinos").x, 1);
+    }
+
+    [Fact]
+    public void AisacChangesStepFromTheCurrentValueAndReplaceTheRunningChange()
+    {
+        World.Load("Stage", "40\nclick BGMManager BGMManager.ChangeAisac Fly 0 1\n30");
+        var bgm = World.Get<CriWare.CriAtomSource>("BGMManager");
+        float reached = bgm.aisac["Fly"];
+        Assert.InRange(reached, 0.1f, 0.2f);
+        World.Run("click BGMManager BGMManager.ChangeAisac Fly 1 0\n4");
+        Assert.True(bgm.aisac["Fly"] < reached);
+        World.Run("60");
+        Assert.Equal(0f, bgm.aisac["Fly"]);
+        Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => World.Get<BGMManager>("BGMManager").ChangeAisac("Wind", 0f, 1f));
+    }
 }
