@@ -215,4 +215,12 @@ public class PlayerTests
         Assert.Equal(0f, bgm.aisac["Fly"]);
         Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => World.Get<BGMManager>("BGMManager").ChangeAisac("Wind", 0f, 1f));
     }
+
+    [Fact]
+    public void DestroyedEnemiesCountAsOutOfBattleRange()
+    {
+        World.Load("Stage", "10\nset DummyEnemy DummyEnemy.hp 0\n5");
+        Assert.Equal(1000f, World.Get<PState>("Pinos").dist[1]);
+        Assert.Equal(0, World.Count("Exception"));
+    }
 }

@@ -41,15 +41,10 @@ namespace UnityEngine
             return parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
         }
 
-        // A trigger stays set until ResetTrigger, so a clip can key on it.
+        // A trigger stays set, so a clip can key on it.
         public void SetTrigger(string name)
         {
             parameters[name] = true;
-        }
-
-        public void ResetTrigger(string name)
-        {
-            parameters.Remove(name);
         }
 
         internal static void TickAll(float deltaTime)

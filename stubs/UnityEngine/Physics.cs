@@ -104,11 +104,7 @@ namespace UnityEngine
         public bool enabled = true;
         public bool isTrigger;
 
-        public Rigidbody attachedRigidbody
-        {
-            get { Check(); return Body(); }
-        }
-
+        // The rigidbody on this object or the nearest parent, as Unity's attachedRigidbody.
         internal Rigidbody Body()
         {
             for (Transform t = owner.transformComponent; t != null; t = t.parentTransform)
