@@ -7,17 +7,17 @@ namespace DG.Tweening
 {
     public enum Ease
     {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic
+        Unset, Linear, InOutSine, OutQuad
     }
 
     public enum LoopType
     {
-        Restart, Yoyo, Incremental
+        Restart, Yoyo
     }
 
     public enum RotateMode
     {
-        Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd
+        Fast, LocalAxisAdd
     }
 
     public delegate T DOGetter<out T>();
@@ -33,7 +33,7 @@ namespace DG.Tweening
         internal Transform target;
         internal bool killed;
         internal bool additive;       // apply gets the change since the last step, not the progress
-        internal Action<float> apply; // progress 0..1 from start to end value (beyond 1 with Incremental loops)
+        internal Action<float> apply; // progress 0..1 from start to end value
         private float elapsed;
         private float last;
         private int loop;
@@ -80,46 +80,19 @@ namespace DG.Tweening
 
         private void Step(float fraction)
         {
-            float p;
-            switch (loopType)
-            {
-                case LoopType.Yoyo:
-                    p = loop % 2 == 1 ? Evaluate(ease, 1f - fraction) : Evaluate(ease, fraction);
-                    break;
-                case LoopType.Incremental:
-                    p = loop + Evaluate(ease, fraction);
-                    break;
-                default:
-                    p = Evaluate(ease, fraction);
-                    break;
-            }
+            float p = loopType == LoopType.Yoyo && loop % 2 == 1 ? Evaluate(ease, 1f - fraction) : Evaluate(ease, fraction);
             apply(additive ? p - last : p);
             last = p;
         }
 
         internal static float Evaluate(Ease ease, float t)
         {
-            const float halfPi = MathF.PI / 2f;
             switch (ease)
             {
                 case Ease.Linear:
                     return t;
-                case Ease.InSine:
-                    return 1f - MathF.Cos(t * halfPi);
-                case Ease.OutSine:
-                    return MathF.Sin(t * halfPi);
                 case Ease.InOutSine:
                     return (1f - MathF.Cos(t * MathF.PI)) / 2f;
-                case Ease.InQuad:
-                    return t * t;
-                case Ease.InOutQuad:
-                    return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-                case Ease.InCubic:
-                    return t * t * t;
-                case Ease.OutCubic:
-                    return 1f - (1f - t) * (1f - t) * (1f - t);
-                case Ease.InOutCubic:
-                    return t < 0.5f ? 4f * t * t * t : 1f - 4f * (1f - t) * (1f - t) * (1f - t);
                 default: // OutQuad, also for Unset
                     return 1f - (1f - t) * (1f - t);
             }
@@ -200,18 +173,14 @@ namespace DG.Tweening
             }, duration, transform);
         }
 
-        // The axis-add modes add endValue (euler degrees) piece by piece, so Restart loops keep turning;
-        // Fast and FastBeyond360 both turn the shortest way to the target rotation.
+        // LocalAxisAdd adds endValue (euler degrees) piece by piece, so Restart loops keep turning;
+        // Fast turns the shortest way to the target rotation.
         public static Tweener DORotate(this Transform transform, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            var t = new Tweener { additive = mode == RotateMode.LocalAxisAdd || mode == RotateMode.WorldAxisAdd };
+            var t = new Tweener { additive = mode == RotateMode.LocalAxisAdd };
             if (mode == RotateMode.LocalAxisAdd)
             {
                 t.apply = d => transform.localRotation = transform.localRotation * Quaternion.Euler(endValue * d);
-            }
-            else if (mode == RotateMode.WorldAxisAdd)
-            {
-                t.apply = d => transform.rotation = Quaternion.Euler(endValue * d) * transform.rotation;
             }
             else
             {

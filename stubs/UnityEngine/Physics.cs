@@ -156,25 +156,18 @@ namespace UnityEngine
     public struct Ray
     {
         public Vector3 origin;
-        private Vector3 dir;
+        public Vector3 direction;
 
         public Ray(Vector3 origin, Vector3 direction)
         {
             this.origin = origin;
-            dir = direction.normalized;
-        }
-
-        public Vector3 direction
-        {
-            get { return dir; }
-            set { dir = value.normalized; }
+            this.direction = direction.normalized;
         }
     }
 
     public struct RaycastHit
     {
         public Vector3 point;
-        public Vector3 normal;
         public float distance;
         public Collider collider;
         public Transform transform;
@@ -186,12 +179,10 @@ namespace UnityEngine
         public GameObject gameObject { get; }
         public Transform transform { get; }
         public Collider collider { get; }
-        public Rigidbody rigidbody { get; }
 
         internal Collision(Collider other, Rigidbody body)
         {
             collider = other;
-            rigidbody = body;
             gameObject = body != null ? body.owner : other.owner;
             transform = gameObject.transformComponent;
         }
@@ -537,13 +528,10 @@ namespace UnityEngine
                     continue;
                 }
                 Vector3 p = origin + d * t;
-                Vector3 point = r > 0f ? s.Closest(p) : p;
-                Vector3 away = p - point;
                 Rigidbody body = c.Body();
                 hit = new RaycastHit
                 {
-                    point = point,
-                    normal = away.sqrMagnitude > 1e-10f ? away.normalized : SurfaceNormal(s, point),
+                    point = r > 0f ? s.Closest(p) : p,
                     distance = t,
                     collider = c,
                     transform = body != null ? body.owner.transformComponent : c.owner.transformComponent
@@ -651,23 +639,6 @@ namespace UnityEngine
             tEnter = Mathf.Max(tEnter, Mathf.Min(t1, t2));
             tExit = Mathf.Min(tExit, Mathf.Max(t1, t2));
             return tEnter <= tExit && tExit > 0f;
-        }
-
-        private static Vector3 SurfaceNormal(Shape s, Vector3 p)
-        {
-            Vector3 q = p - s.center;
-            if (!s.box)
-            {
-                return q.normalized;
-            }
-            float x = Mathf.Abs(q.x) / Mathf.Max(s.half.x, 1e-6f);
-            float y = Mathf.Abs(q.y) / Mathf.Max(s.half.y, 1e-6f);
-            float z = Mathf.Abs(q.z) / Mathf.Max(s.half.z, 1e-6f);
-            if (y >= x && y >= z)
-            {
-                return new Vector3(0f, Mathf.Sign(q.y), 0f);
-            }
-            return x >= z ? new Vector3(Mathf.Sign(q.x), 0f, 0f) : new Vector3(0f, 0f, Mathf.Sign(q.z));
         }
     }
 }
