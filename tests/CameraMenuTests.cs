@@ -49,7 +49,7 @@ public class CameraMenuTests
         Assert.True(World.Find("PauseMain").activeSelf);
         Assert.Equal(1, World.Count("SFX/Pause (cue 13)"));
         World.Run("click PauseCtrl PauseCtrl.SetSensitive\nclick PauseCtrl PauseCtrl.SetSound\nclick PauseCtrl PauseCtrl.GoToTitleCheck\nclick PauseCtrl PauseCtrl.FinChech");
-        Assert.True(World.Find("SensitivityPage").activeSelf && World.Find("SoundPage").activeSelf && World.Find("FinCheckPage").activeSelf);
+        Assert.True(World.Find("SensitivityPage").activeSelf && World.Find("SoundPage").activeSelf && World.Find("TitleCheckPage").activeSelf && World.Find("FinCheckPage").activeSelf);
         Assert.Equal(4, World.Count("SFX/PauseConfirm (cue 17)"));
         World.Run("click PauseCtrl PauseCtrl.Pause");
         Assert.False(World.Find("SensitivityPage").activeSelf || World.Find("SoundPage").activeSelf || World.Find("FinCheckPage").activeSelf);

@@ -62,6 +62,11 @@ public class EnemyTests
         Assert.Equal(1, World.Count("] Stop"));
         World.Run("330");
         Assert.True(World.Count("] move") >= 2);
+        World.Run("place Pinos 150 30 6\n30");
+        var patrol = World.Find("ShieldEnemy").transform;
+        Vector3 toPlayer = World.Position("Pinos") - patrol.position;
+        Assert.True(Vector3.Dot(new Vector3(patrol.forward.x, 0f, patrol.forward.z).normalized, new Vector3(toPlayer.x, 0f, toPlayer.z).normalized) > 0.99f);
+        Assert.NotEqual(0f, patrol.eulerAngles.y);
         World.Run("4\n1 L\n10");
         Assert.Equal(2, World.Count("] Stop"));
         Assert.True(World.Get<Rigidbody>("ShieldEnemy").velocity.magnitude < 0.01f);
@@ -81,6 +86,10 @@ public class EnemyTests
         World.Run("45");
         Assert.Equal(Enemy.EnemyState.Attack, guard.enemyState);
         Assert.Equal(1, World.Count("counter!"));
+        var shield = World.Find("Shield").transform;
+        World.Find("Pinos").transform.position = shield.position + shield.forward * 0.6f + Vector3.down;
+        World.Run("2");
+        Assert.Equal(8f, World.Get<PStatus>("Pinos")._life);
         World.Run("25");
         Assert.Equal(Enemy.EnemyState.AttackAffter, guard.enemyState);
         World.Run("40");

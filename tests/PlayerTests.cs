@@ -145,6 +145,8 @@ public class PlayerTests
         Assert.Equal(0f, bgm.aisac["Battle"]);
         World.Run("3 Mouse0\n30");
         Assert.True(bgm.aisac["Fly"] > 0f);
+        World.Run("300");
+        Assert.Equal(0f, bgm.aisac["Fly"]);
         World.Run("click BGMManager BGMManager.BGMFadeOutStart\n110");
         Assert.True(bgm.volume <= 0f);
         Assert.Equal(1, World.Count("sound Stop BGM/Stage2Music"));

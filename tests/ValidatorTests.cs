@@ -32,5 +32,8 @@ public class ValidatorTests
         Assert.Equal('8', validator.Validate(ref text, ref pos, '8'));
         Assert.Equal("(555) 123-4567", text);
         Assert.Equal((char)0, validator.Validate(ref text, ref pos, '#'));
+        text = "(555";
+        validator.Validate(ref text, ref pos, '1');
+        Assert.Equal(("(555) 1", 7), (text, pos));
     }
 }
