@@ -321,29 +321,11 @@ namespace UnityEngine
                 c.done = true;
                 return;
             }
+            // null waits a frame; the waits for seconds count scaled or real time.
             c.yieldFrame = frame;
-            c.waitFor = null;
-            c.realtime = false;
-            c.due = 0f;
-            switch (c.routine.Current)
-            {
-                case WaitForSeconds w:
-                    c.due = Time.time + w.seconds;
-                    break;
-                case WaitForSecondsRealtime r:
-                    c.realtime = true;
-                    c.due = Time.unscaledTime + r.seconds;
-                    break;
-                case Coroutine other:
-                    c.waitFor = other;
-                    break;
-                case IEnumerator nested:
-                    c.waitFor = StartRoutine(c.owner, nested);
-                    break;
-                case AsyncOperation op:
-                    c.waitForLoad = op;
-                    break;
-            }
+            c.realtime = c.routine.Current is WaitForSecondsRealtime;
+            c.due = c.routine.Current is WaitForSeconds w ? Time.time + w.seconds
+                : c.routine.Current is WaitForSecondsRealtime r ? Time.unscaledTime + r.seconds : 0f;
         }
 
         private static void RunRoutines()
@@ -354,13 +336,8 @@ namespace UnityEngine
                 {
                     c.done = true;
                 }
-                if (c.done || c.yieldFrame >= frame || (c.waitFor != null && !c.waitFor.done) || (c.waitForLoad != null && !c.waitForLoad.isDone))
+                if (!c.done && c.yieldFrame < frame && (c.realtime ? Time.unscaledTime : Time.time) + 1e-5f >= c.due)
                 {
-                    continue;
-                }
-                if ((c.realtime ? Time.unscaledTime : Time.time) + 1e-5f >= c.due)
-                {
-                    c.waitForLoad = null;
                     Advance(c);
                 }
             }
@@ -482,8 +459,6 @@ namespace UnityEngine
         internal int yieldFrame;
         internal float due;
         internal bool realtime;
-        internal Coroutine waitFor;
-        internal AsyncOperation waitForLoad;
     }
 
     public sealed class WaitForSeconds : YieldInstruction
@@ -506,7 +481,7 @@ namespace UnityEngine
         }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         public float progress;
         public bool isDone;

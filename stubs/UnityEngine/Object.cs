@@ -267,11 +267,6 @@ namespace UnityEngine
             get { Check(); return transformComponent; }
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public string tag
         {
             get { Check(); return tagName; }
