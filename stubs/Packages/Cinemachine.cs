@@ -88,30 +88,23 @@ namespace Cinemachine
         internal static void UpdateCameras()
         {
             CinemachineVirtualCameraBase live = null;
-            foreach (var go in Engine.objects.ToArray())
+            foreach (var cam in Engine.Active<CinemachineVirtualCameraBase>())
             {
-                if (go.destroyed || !go.activeInHierarchy)
+                if (!cam.enabledSelf)
                 {
                     continue;
                 }
-                foreach (var c in go.components.ToArray())
+                if (cam is CinemachineFreeLook freeLook && freeLook.Follow != null)
                 {
-                    if (!(c is CinemachineVirtualCameraBase cam) || cam.destroyed || !cam.enabledSelf)
-                    {
-                        continue;
-                    }
-                    if (cam is CinemachineFreeLook freeLook && freeLook.Follow != null)
-                    {
-                        freeLook.Orbit();
-                    }
-                    else if (cam is CinemachineVirtualCamera && cam.LookAt != null)
-                    {
-                        Aim(cam.transform, cam.LookAt);
-                    }
-                    if (live == null || cam.Priority > live.Priority || (cam.Priority == live.Priority && cam.enableOrder > live.enableOrder))
-                    {
-                        live = cam;
-                    }
+                    freeLook.Orbit();
+                }
+                else if (cam is CinemachineVirtualCamera && cam.LookAt != null)
+                {
+                    Aim(cam.transform, cam.LookAt);
+                }
+                if (live == null || cam.Priority > live.Priority || (cam.Priority == live.Priority && cam.enableOrder > live.enableOrder))
+                {
+                    live = cam;
                 }
             }
             Camera main = Camera.main;

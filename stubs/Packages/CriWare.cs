@@ -14,23 +14,13 @@ namespace CriWare
         // The sheet of that name on the first active CriAtom in the scene that has one.
         internal static CriAtomCueSheet FindSheet(string sheetName)
         {
-            foreach (var go in Engine.objects)
+            foreach (var atom in Engine.Active<CriAtom>())
             {
-                if (go.destroyed || !go.activeInHierarchy)
+                foreach (var sheet in atom.cueSheets ?? new CriAtomCueSheet[0])
                 {
-                    continue;
-                }
-                foreach (var c in go.components)
-                {
-                    if (c is CriAtom atom && atom.cueSheets != null)
+                    if (sheet != null && sheet.name == sheetName)
                     {
-                        foreach (var sheet in atom.cueSheets)
-                        {
-                            if (sheet != null && sheet.name == sheetName)
-                            {
-                                return sheet;
-                            }
-                        }
+                        return sheet;
                     }
                 }
             }

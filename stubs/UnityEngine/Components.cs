@@ -49,15 +49,11 @@ namespace UnityEngine
 
         internal static void TickAll(float deltaTime)
         {
-            foreach (var go in Engine.objects.ToArray())
+            foreach (var animator in Engine.Active<Animator>())
             {
-                if (!go.destroyed && go.activeInHierarchy)
+                if (animator.enabledSelf && !animator.owner.destroyed)
                 {
-                    var animator = go.GetComponent<Animator>();
-                    if (animator != null && animator.enabledSelf)
-                    {
-                        animator.Tick(deltaTime);
-                    }
+                    animator.Tick(deltaTime);
                 }
             }
         }

@@ -29,6 +29,27 @@ namespace UnityEngine
             get { return objects; }
         }
 
+        // The components of type T on active scene objects, oldest object first, as a list that
+        // messages sent while going through it can't change.
+        internal static List<T> Active<T>()
+        {
+            var found = new List<T>();
+            foreach (var go in objects)
+            {
+                if (!go.destroyed && go.activeInHierarchy)
+                {
+                    foreach (var c in go.components)
+                    {
+                        if (c is T t && !c.destroyed)
+                        {
+                            found.Add(t);
+                        }
+                    }
+                }
+            }
+            return found;
+        }
+
         public static void Log(string message)
         {
             string line = "[" + frame + "] " + message;
@@ -678,21 +699,7 @@ namespace UnityEngine
         // The active camera tagged MainCamera.
         public static Camera main
         {
-            get
-            {
-                foreach (var go in Engine.objects)
-                {
-                    if (!go.destroyed && go.activeInHierarchy && go.tag == "MainCamera")
-                    {
-                        var cam = go.GetComponent<Camera>();
-                        if (cam != null && cam.enabledSelf)
-                        {
-                            return cam;
-                        }
-                    }
-                }
-                return null;
-            }
+            get { return Engine.Active<Camera>().Find(cam => cam.enabledSelf && cam.owner.tag == "MainCamera"); }
         }
 
         // Perspective projection; z is the depth in front of the camera.

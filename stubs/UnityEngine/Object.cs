@@ -93,20 +93,8 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (var go in Engine.objects.ToArray())
-            {
-                if (!go.destroyed && go.activeInHierarchy)
-                {
-                    foreach (var c in go.components)
-                    {
-                        if (c is T t)
-                        {
-                            return t;
-                        }
-                    }
-                }
-            }
-            return null;
+            var found = Engine.Active<T>();
+            return found.Count > 0 ? found[0] : null;
         }
 
         public static T Instantiate<T>(T original) where T : Object

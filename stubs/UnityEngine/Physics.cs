@@ -230,18 +230,9 @@ namespace UnityEngine
 
         internal static void Simulate(float dt)
         {
-            foreach (var go in Engine.objects.ToArray())
+            foreach (var rb in Engine.Active<Rigidbody>())
             {
-                if (!go.destroyed && go.activeInHierarchy)
-                {
-                    foreach (var c in go.components.ToArray())
-                    {
-                        if (c is Rigidbody rb && !rb.destroyed)
-                        {
-                            rb.Integrate(dt);
-                        }
-                    }
-                }
+                rb.Integrate(dt);
             }
 
             var moving = new List<Entry>();
@@ -300,21 +291,7 @@ namespace UnityEngine
 
         private static List<Collider> Colliders()
         {
-            var list = new List<Collider>();
-            foreach (var go in Engine.objects)
-            {
-                if (!go.destroyed && go.activeInHierarchy)
-                {
-                    foreach (var c in go.components)
-                    {
-                        if (c is Collider col && col.enabled && !col.destroyed)
-                        {
-                            list.Add(col);
-                        }
-                    }
-                }
-            }
-            return list;
+            return Engine.Active<Collider>().FindAll(c => c.enabled);
         }
 
         private static void Test(Entry a, Entry b, List<Entry> moving, HashSet<Contact> current, List<Contact> order)
