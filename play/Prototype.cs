@@ -20,14 +20,9 @@ public static partial class Scenes
         // Clouds below the ground's south edge, more than 20 under the respawn point.
         Solid("Cloud", 0f, -31f, -70f, 60f, 2f, 40f).tag = "Cloud";
 
-        var player = Obj("Pinos");
-        player.tag = "Player";
-        player.layer = 2;
-        Obj("Model", parent: player).AddComponent<MeshRenderer>();
+        var player = HeroBody(0f, 0f, 0f);
         var free = CameraRig(player, 0.08f);
         var start = Obj("StartPoint");
-        Body(player);
-        Ball(player, 0.5f, false, 0.5f);
         player.AddComponent<Animator>();
         var ivyRoot = Obj("IvyRoot", 0f, 0.9f, 0f, player);
         var ivyHead = Obj("IvyHead", parent: player);
@@ -50,9 +45,7 @@ public static partial class Scenes
         var sun = Ui("SunGauge", canvas).AddComponent<Slider>();
         var combo = Ui("MultiStrike", canvas).AddComponent<TextMeshProUGUI>();
         var reticle = Add<Text>(Ui("Reticle", canvas), "text", "+");
-        var fadePanel = Inactive(Ui("FadePanel", canvas));
-        Add<Image>(fadePanel, "color", new Color(0f, 0f, 0f, 0f));
-        var fade = Add<Fade>(Ui("Fade", canvas), "fadePanel", fadePanel, "fadeSpeed", 0.5f);
+        var fade = FadeUi(canvas);
 
         // grappleEndDistance 0.5: the pull reaches a target's surface (an enemy hit counts only while
         // grappling); upForce 12: the climb kick outlasts the friction of the pull into the ledge face.

@@ -182,9 +182,7 @@ public static partial class Scenes
         hud.comboText = Ui("ComboText", menu);
         hud.reticle = Add<Text>(Ui("Reticle", hud.canvas), "text", "+");
 
-        var fadePanel = Inactive(Ui("FadePanel", hud.canvas));
-        Add<Image>(fadePanel, "color", new Color(0f, 0f, 0f, 0f));
-        hud.fade = Add<Fade>(Ui("Fade", hud.canvas), "fadePanel", fadePanel, "fadeSpeed", 0.5f);
+        hud.fade = FadeUi(hud.canvas);
         var flash = Ui("DamagePanel", hud.canvas);
         hud.damage = Add<DamagePanel>(flash, "image", Add<Image>(flash, "color", new Color(1f, 0f, 0f, 0f)), "defR", 1f, "defG", 0f, "defB", 0f);
         var fps = Ui("FPS", hud.canvas);
@@ -211,19 +209,34 @@ public static partial class Scenes
         return hud;
     }
 
-    // The plant hero with its components, model, ivy, rope and particles.
-    private static GameObject Player(float x, float y, float z, Boss_Enemy boss = null)
+    // The black panel that Fade covers the screen with, hidden until a respawn.
+    private static Fade FadeUi(GameObject canvas)
+    {
+        var fadePanel = Inactive(Ui("FadePanel", canvas));
+        Add<Image>(fadePanel, "color", new Color(0f, 0f, 0f, 0f));
+        return Add<Fade>(Ui("Fade", canvas), "fadePanel", fadePanel, "fadeSpeed", 0.5f);
+    }
+
+    // Both heroes' bodies: tag Player on layer 2 (the aim skips it), the model as child 0, a
+    // rigidbody and a ball standing on the ground.
+    private static GameObject HeroBody(float x, float y, float z)
     {
         var player = Obj("Pinos", x, y, z);
         player.tag = "Player";
         player.layer = 2;
         Obj("Model", parent: player).AddComponent<MeshRenderer>();
+        Body(player);
+        Ball(player, 0.5f, false, 0.5f);
+        return player;
+    }
+
+    // The plant hero with its components, model, ivy, rope and particles.
+    private static GameObject Player(float x, float y, float z, Boss_Enemy boss = null)
+    {
+        var player = HeroBody(x, y, z);
         var free = CameraRig(player, 0.08f);
         var hud = BuildHud(free);
         var start = Obj("StartPoint", x, y, z);
-
-        Body(player);
-        Ball(player, 0.5f, false, 0.5f);
         player.AddComponent<Animator>().clips.Add(Clip("Walk", 0.5f, a => a.GetFloat("walking") > 0.01f, (0.25f, "PlayFootSound", null), (0.5f, "PlayFootSound", null)));
         player.AddComponent<CinemachineImpulseSource>();
         var ivyRoot = Obj("IvyRoot", 0f, 0.9f, 0f, player);
