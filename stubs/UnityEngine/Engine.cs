@@ -59,7 +59,10 @@ namespace UnityEngine
 
         internal static void LogException(Exception e)
         {
-            var top = new StackTrace(e).GetFrame(0)?.GetMethod();
+            // Points at the first frame in the game's scripts, as Unity's console does.
+            var frames = new StackTrace(e).GetFrames();
+            var top = Array.Find(frames, f => f.GetMethod()?.DeclaringType?.Assembly is Assembly a && a != typeof(object).Assembly && a != typeof(Engine).Assembly)?.GetMethod()
+                ?? (frames.Length > 0 ? frames[0].GetMethod() : null);
             Log(e.GetType().Name + ": " + e.Message + (top == null ? "" : "\n  at " + top.DeclaringType?.Name + "." + top.Name + " ()"));
         }
 

@@ -289,6 +289,19 @@ namespace UnityEngine
             return rb != null && !rb.isKinematic;
         }
 
+        // A body carried by another never touches it: boxes here stay axis-aligned, where Unity's turn with their objects.
+        private static bool Nested(Rigidbody inner, Rigidbody outer)
+        {
+            for (Transform t = inner?.owner.transformComponent.parentTransform; t != null && outer != null; t = t.parentTransform)
+            {
+                if (ReferenceEquals(t, outer.owner.transformComponent))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         private static List<Collider> Colliders()
         {
             return Engine.Active<Collider>().FindAll(c => c.enabled);
@@ -303,7 +316,7 @@ namespace UnityEngine
             bool trigger = a.collider.isTrigger || b.collider.isTrigger;
             bool dynA = Dynamic(a.body);
             bool dynB = Dynamic(b.body);
-            if (!trigger && !dynA && !dynB)
+            if (!trigger && ((!dynA && !dynB) || Nested(a.body, b.body) || Nested(b.body, a.body)))
             {
                 return;
             }
