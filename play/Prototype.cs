@@ -46,6 +46,7 @@ public static partial class Scenes
         var combo = Ui("MultiStrike", canvas).AddComponent<TextMeshProUGUI>();
         var reticle = Add<Text>(Ui("Reticle", canvas), "text", "+");
         var fade = FadeUi(canvas);
+        MouseLook(canvas, canvas, free);
 
         // grappleEndDistance 0.5: the pull reaches a target's surface (an enemy hit counts only while
         // grappling); upForce 12: the climb kick outlasts the friction of the pull into the ledge face.

@@ -138,6 +138,14 @@ public static partial class Scenes
         return free;
     }
 
+    // The game's mouse-look, with the sensitivity slider and text it reads on the given page.
+    private static void MouseLook(GameObject canvas, GameObject page, CinemachineFreeLook free)
+    {
+        var sensiSlider = Add<Slider>(Ui("SensiSlider", page), "maxValue", 10f, "minValue", 0.1f);
+        Add<CameraScript>(Ui("CameraScript", canvas), "virtualCamera", Object.FindObjectOfType<CinemachineVirtualCamera>(), "freeLookCamera", free,
+            "sensiSlider", sensiSlider, "sensiText", Ui("SensiText", page).AddComponent<TextMeshProUGUI>());
+    }
+
     private static void Title()
     {
         var menu = Ui("TitleMenu", null);
@@ -196,9 +204,7 @@ public static partial class Scenes
         var finCheck = Inactive(Ui("FinCheckPage", panel));
         Add<PauseCtrl>(Ui("PauseCtrl", hud.canvas), "target", hud.reticle.gameObject, "panel", panel, "MenuUI", menu, "pauseUI", new[] { main },
             "setSensitiveUI", new[] { sensitivity }, "setSoundUI", new[] { sound }, "GoToTitleCheckUI", new[] { titleCheck }, "finCheckUI", new[] { finCheck });
-        var sensiSlider = Add<Slider>(Ui("SensiSlider", sensitivity), "maxValue", 10f, "minValue", 0.1f);
-        Add<CameraScript>(Ui("CameraScript", hud.canvas), "virtualCamera", Object.FindObjectOfType<CinemachineVirtualCamera>(), "freeLookCamera", free,
-            "sensiSlider", sensiSlider, "sensiText", Ui("SensiText", sensitivity).AddComponent<TextMeshProUGUI>());
+        MouseLook(hud.canvas, sensitivity, free);
 
         var profile = new VolumeProfile();
         profile.components.Add(new Vignette { active = false });

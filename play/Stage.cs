@@ -56,8 +56,8 @@ public static partial class Scenes
         dummy.AddComponent<Animator>();
         Add<DummyEnemy>(dummy, "maxhp", 2, "attackPower", 1, "moveSpeed", 3f, "defaultDamageCoolTime", 0.5f, "detectionDist", 15f, "explosionEffect", explosion);
 
-        Solid("Platform", 150f, 29.5f, 0f, 8f, 1f, 8f);
-        var patrol = EnemyBody("ShieldEnemy", 150f, 30.5f, 0f, 1f, true);
+        Solid("Platform", 80f, 29.5f, 0f, 8f, 1f, 8f);
+        var patrol = EnemyBody("ShieldEnemy", 80f, 30.5f, 0f, 1f, true);
         Add<ShieldEnemy>(patrol, "maxhp", 3, "attackPower", 1, "moveSpeed", 2f, "defaultDamageCoolTime", 0.5f, "rotSpeed", 90f, "rotationDistance", 10f,
             "explosionEffect", explosion, "enemyMoveSecond", 2f, "enemyMoveVector", new Vector3(1f, 0f, 0f),
             "rayPointR", Obj("RayPointR", 1f, 0f, 0f, patrol).transform, "rayPointL", Obj("RayPointL", -1f, 0f, 0f, patrol).transform);
@@ -150,11 +150,12 @@ public static partial class Scenes
         GoalMovie(player, time, 2);
     }
 
-    // The goal movie: inactive until the goal; a timeline, then the Title and Next buttons.
+    // The goal movie: inactive until the goal; a timeline, then the Title and Next buttons. Its
+    // trigger stands clear of the start and of where the goal is reached.
     private static GameObject GoalMovie(GameObject player, TimeManager time, int next)
     {
         var canvas = GameObject.Find("Canvas");
-        var movie = Inactive(Obj("ProtoGoalMovie"));
+        var movie = Inactive(Zone("ProtoGoalMovie", "Untagged", 0f, 1f, -10f, 3f));
         Add<ProtoGoalMovie>(movie, "isGoNext", true, "nextSceneNum", next, "pinos", player, "playableDirector", movie.AddComponent<PlayableDirector>(),
             "timeMgr", time, "time", 6f, "titleButton", Inactive(Ui("TitleButton", canvas)), "nextButton", Inactive(Ui("NextButton", canvas)));
         return movie;

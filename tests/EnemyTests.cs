@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -57,12 +58,12 @@ public class EnemyTests
     public void ShieldEnemyPatrolsStopsAtTheEdgeAndOnL()
     {
         World.Load("Stage", "90");
-        Assert.True(World.Position("ShieldEnemy").x > 151.5f);
+        Assert.True(World.Position("ShieldEnemy").x > 81.5f);
         World.Run("60");
         Assert.Equal(1, World.Count("] Stop"));
         World.Run("330");
         Assert.True(World.Count("] move") >= 2);
-        World.Run("place Pinos 150 30 6\n30");
+        World.Run("place Pinos 80 30 3\n30");
         var patrol = World.Find("ShieldEnemy").transform;
         Vector3 toPlayer = World.Position("Pinos") - patrol.position;
         Assert.True(Vector3.Dot(new Vector3(patrol.forward.x, 0f, patrol.forward.z).normalized, new Vector3(toPlayer.x, 0f, toPlayer.z).normalized) > 0.99f);
@@ -70,20 +71,37 @@ public class EnemyTests
         World.Run("4\n1 L\n10");
         Assert.Equal(2, World.Count("] Stop"));
         Assert.True(World.Get<Rigidbody>("ShieldEnemy").velocity.magnitude < 0.01f);
-        World.Run("set ShieldEnemy ShieldEnemy.hp 0\n5");
+        // The first grapple hit knocks it off its platform to the ground, where two more kill it.
+        World.Run("set FreeLookCamera CinemachineFreeLook.m_XAxis.Value 180\nplace Pinos 81 30 3.5\n5\n3 Mouse0\n600");
+        Assert.Equal(0.5f, World.Position("ShieldEnemy").y, 1);
+        Assert.Equal(2, World.Field<int>(World.Get<ShieldEnemy>("ShieldEnemy"), "hp"));
+        GrappleFromNorth("ShieldEnemy", 5f, "3 Mouse0", 60);
+        GrappleFromNorth("ShieldEnemy", 5f, "3 Mouse0", 60);
         Assert.Equal(0, World.Objects("ShieldEnemy"));
+        Assert.Equal(1, World.Count("SFX/EnemyExplosion (cue 19)"));
+        Assert.Equal(1, World.Objects("ExplosionEffect(Clone)"));
+    }
+
+    // Stands the player on the ground north of an enemy, looking south at it, then runs the input.
+    private static void GrappleFromNorth(string enemy, float distance, string input, int frames)
+    {
+        Vector3 at = World.Position(enemy);
+        World.Run(FormattableString.Invariant($"set FreeLookCamera CinemachineFreeLook.m_XAxis.Value 180\nplace Pinos {at.x} 0 {at.z + distance}\n2\n{input}\n{frames}"));
     }
 
     [Fact]
     public void ShieldGuardDefendsAttacksAndLosesItsShield()
     {
-        World.Load("Stage", "720\nplace Shield_Enemy 60 1 -30\nset FreeLookCamera CinemachineFreeLook.m_XAxis.Value 180\nplace Pinos 60 0 -10\n10\n3 Mouse0\n25");
+        // Beside the player it turns about 50 degrees, and its shield does not push it away.
+        World.Load("Stage", "place Pinos 72 0 -24\n120");
+        Assert.True(Vector3.Distance(World.Position("Shield_Enemy"), new Vector3(60f, 1f, -30f)) < 8f);
+        World.Run("place Pinos 0 0 0\n720\nplace Shield_Enemy 60 1 -30\nset FreeLookCamera CinemachineFreeLook.m_XAxis.Value 180\nplace Pinos 60 0 -10\n10\n3 Mouse0\n25");
         var guard = World.Get<Shield_Enemy>("Shield_Enemy");
         Assert.Equal(Enemy.EnemyState.Defence, guard.enemyState);
         World.Run("35");
         Assert.Equal(1, World.Count("SFX/ShieldHit (cue 23)"));
         Assert.Equal(Enemy.EnemyState.AttackBefore, guard.enemyState);
-        World.Run("45");
+        World.Run("place Pinos 60 0 -26\n45");
         Assert.Equal(Enemy.EnemyState.Attack, guard.enemyState);
         Assert.Equal(1, World.Count("counter!"));
         var shield = World.Find("Shield").transform;
@@ -95,7 +113,15 @@ public class EnemyTests
         World.Run("40");
         Assert.NotEqual(Enemy.EnemyState.AttackAffter, guard.enemyState);
         Assert.True(World.Get<SkinnedMeshRenderer>("EyeR").material.IsKeywordEnabled("_EMISSION"));
-        World.Run("set Shield ShieldScript.breakTime 0\n2");
+        for (int hit = 2; hit <= 3; hit++)
+        {
+            // Step back in front of the guard, let it turn, and grapple its shield again.
+            GrappleFromNorth("Shield_Enemy", 10f, "", 60);
+            GrappleFromNorth("Shield_Enemy", 10f, "3 Mouse0", 120);
+            Assert.Equal(hit, World.Count("counter!"));
+            Assert.Equal(hit < 3, World.Find("Shield").activeSelf);
+        }
+        Assert.Equal(2, World.Count("SFX/ShieldHit (cue 23)"));
         Assert.False(World.Find("Shield").activeSelf);
         Assert.Equal(1, World.Count("SFX/ShieldBreak (cue 28)"));
     }

@@ -29,11 +29,15 @@ public class PrototypeTests
     [Fact]
     public void PinosGrappleZoomsOutAndBackIn()
     {
-        World.Load("Prototype", "place Pinos 7 0 -16\n40");
+        // West of the wall, looking north at nothing; the mouse turns the view east onto the wall.
+        World.Load("Prototype", "place Pinos -30 0 40\n40");
+        Assert.NotEqual(Color.red, World.Get<Text>("Reticle").color);
+        World.Run("15 MouseX=4.8\n20");
         Assert.Equal(Color.red, World.Get<Text>("Reticle").color);
         World.Run("3 Mouse0\n20");
         var freeLook = World.Get<CinemachineFreeLook>("FreeLookCamera");
         Assert.True(Pinos().isDuringGrapple);
+        Assert.True(World.Position("Pinos").x > -25f);
         Assert.False(World.Find("Pinos/Model").activeSelf);
         Assert.True(freeLook.m_Lens.FieldOfView > 75f);
         World.Run("60");

@@ -33,7 +33,10 @@ public class SceneTests
         Assert.Equal(1, World.Count("SFX/Select (cue 0)"));
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal("FinalStage", SceneManager.GetActiveScene().name);
-        World.Load("Stage", "set ProtoGoalMovie GameObject.active true\n2\nclick ProtoGoalMovie ProtoGoalMovie.Title\n10");
+        // The player in the active movie's trigger plays it again.
+        World.Load("Stage", "set ProtoGoalMovie GameObject.active true\n2\nplace Pinos 0 0 -10\n2");
+        Assert.Equal(2, World.Count("timeline Play ProtoGoalMovie"));
+        World.Run("click ProtoGoalMovie ProtoGoalMovie.Title\n10");
         Assert.Equal("TitleScene2", SceneManager.GetActiveScene().name);
     }
 

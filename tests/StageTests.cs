@@ -109,8 +109,8 @@ public class StageTests
     {
         World.Load("Stage", "10");
         Assert.True(RenderSettings.fog);
-        World.Run("place Pinos 15 0 20\n122");
-        Assert.Equal(0.02f, RenderSettings.fogDensity, 3);
+        World.Run("place Pinos 15 0 20\n122\ndump RenderSettings");
+        Assert.Equal(1, World.Count("dump RenderSettings: fog True, fogDensity 0.02"));
         World.Run("place Pinos 15 0 26\n5\nplace Pinos 15 0 20\n5\nplace Pinos 15 0 26\n185");
         Assert.True(RenderSettings.fogDensity <= 0f);
     }
