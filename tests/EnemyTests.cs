@@ -75,18 +75,20 @@ public class EnemyTests
         World.Run("set FreeLookCamera CinemachineFreeLook.m_XAxis.Value 180\nplace Pinos 81 30 3.5\n5\n3 Mouse0\n600");
         Assert.Equal(0.5f, World.Position("ShieldEnemy").y, 1);
         Assert.Equal(2, World.Field<int>(World.Get<ShieldEnemy>("ShieldEnemy"), "hp"));
-        GrappleFromNorth("ShieldEnemy", 5f, "3 Mouse0", 60);
-        GrappleFromNorth("ShieldEnemy", 5f, "3 Mouse0", 60);
+        StandNorthOf("ShieldEnemy", 5f);
+        World.Run("2\n3 Mouse0\n60");
+        StandNorthOf("ShieldEnemy", 5f);
+        World.Run("2\n3 Mouse0\n60");
         Assert.Equal(0, World.Objects("ShieldEnemy"));
         Assert.Equal(1, World.Count("SFX/EnemyExplosion (cue 19)"));
         Assert.Equal(1, World.Objects("ExplosionEffect(Clone)"));
     }
 
-    // Stands the player on the ground north of an enemy, looking south at it, then runs the input.
-    private static void GrappleFromNorth(string enemy, float distance, string input, int frames)
+    // Stands the player on the ground north of an enemy, the view turned south to it.
+    private static void StandNorthOf(string enemy, float distance)
     {
         Vector3 at = World.Position(enemy);
-        World.Run(FormattableString.Invariant($"set FreeLookCamera CinemachineFreeLook.m_XAxis.Value 180\nplace Pinos {at.x} 0 {at.z + distance}\n2\n{input}\n{frames}"));
+        World.Run(FormattableString.Invariant($"set FreeLookCamera CinemachineFreeLook.m_XAxis.Value 180\nplace Pinos {at.x} 0 {at.z + distance}"));
     }
 
     [Fact]
@@ -95,7 +97,9 @@ public class EnemyTests
         // Beside the player it turns about 50 degrees, and its shield does not push it away.
         World.Load("Stage", "place Pinos 72 0 -24\n120");
         Assert.True(Vector3.Distance(World.Position("Shield_Enemy"), new Vector3(60f, 1f, -30f)) < 8f);
-        World.Run("place Pinos 0 0 0\n720\nplace Shield_Enemy 60 1 -30\nset FreeLookCamera CinemachineFreeLook.m_XAxis.Value 180\nplace Pinos 60 0 -10\n10\n3 Mouse0\n25");
+        World.Run("place Pinos 0 0 0\n720\nplace Shield_Enemy 60 1 -30");
+        StandNorthOf("Shield_Enemy", 20f);
+        World.Run("10\n3 Mouse0\n25");
         var guard = World.Get<Shield_Enemy>("Shield_Enemy");
         Assert.Equal(Enemy.EnemyState.Defence, guard.enemyState);
         World.Run("35");
@@ -116,8 +120,10 @@ public class EnemyTests
         for (int hit = 2; hit <= 3; hit++)
         {
             // Step back in front of the guard, let it turn, and grapple its shield again.
-            GrappleFromNorth("Shield_Enemy", 10f, "", 60);
-            GrappleFromNorth("Shield_Enemy", 10f, "3 Mouse0", 120);
+            StandNorthOf("Shield_Enemy", 10f);
+            World.Run("62");
+            StandNorthOf("Shield_Enemy", 10f);
+            World.Run("2\n3 Mouse0\n120");
             Assert.Equal(hit, World.Count("counter!"));
             Assert.Equal(hit < 3, World.Find("Shield").activeSelf);
         }

@@ -289,19 +289,6 @@ namespace UnityEngine
             return rb != null && !rb.isKinematic;
         }
 
-        // A body carried by another never touches it: boxes here stay axis-aligned, where Unity's turn with their objects.
-        private static bool Nested(Rigidbody inner, Rigidbody outer)
-        {
-            for (Transform t = inner?.owner.transformComponent.parentTransform; t != null && outer != null; t = t.parentTransform)
-            {
-                if (ReferenceEquals(t, outer.owner.transformComponent))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         private static List<Collider> Colliders()
         {
             return Engine.Active<Collider>().FindAll(c => c.enabled);
@@ -316,7 +303,8 @@ namespace UnityEngine
             bool trigger = a.collider.isTrigger || b.collider.isTrigger;
             bool dynA = Dynamic(a.body);
             bool dynB = Dynamic(b.body);
-            if (!trigger && ((!dynA && !dynB) || Nested(a.body, b.body) || Nested(b.body, a.body)))
+            // Bodies in one hierarchy never touch: boxes here stay axis-aligned, where Unity's turn with their objects.
+            if (!trigger && ((!dynA && !dynB) || (b.body != null && ReferenceEquals(a.body.transform.root, b.body.transform.root))))
             {
                 return;
             }
