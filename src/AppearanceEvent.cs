@@ -50,12 +50,12 @@ public class AppearanceEvent : EventBase ,IEvent
     }
 
     /// <summary>
-    /// Restores the scene-load state; an Active call still pending from Invoke can flip it again
-    /// afterwards.
+    /// Restores the scene-load state and cancels an Active call still pending from Invoke.
     /// </summary>
     public override void EventInit()
     {
         base.EventInit();
+        CancelInvoke("Active");
 
         //EventInit()が呼ばれたときイベント発生前の状態にセット
         foreach(var obj in appearenceObj)

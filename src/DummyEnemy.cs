@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Enemy that chases when the player is within detectionDist and otherwise drifts slowly back to
-/// its start position.
+/// Enemy that holds its place when the player is within detectionDist and otherwise drifts slowly
+/// back to its start position.
 /// </summary>
 public class DummyEnemy : Enemy
 {
@@ -93,7 +93,13 @@ public class DummyEnemy : Enemy
         if ( distanceOfPlayer <= detectionDist)
         {
             isIdle = false;
+            gameObject.GetComponent<Animator>().SetBool("isIdle" ,isIdle);
             moveSpeed = defaultMoveSpeed;
+            // Holds in place: a return move still running would carry it past its start.
+            if(isMove)
+            {
+                HardStopMove();
+            }
         }
         else
         {

@@ -24,12 +24,18 @@ public class GrowTree2SoundPlayer : MonoBehaviour
         player = GameObject.FindGameObjectWithTag("Player").transform.gameObject;
     }
 
+    // Update does not run while inactive, so the edge is reset here for the next activation.
+    private void OnDisable()
+    {
+        beforActive = false;
+    }
+
 
     // Update is called once per frame
     void Update()
     {
-        // Update runs only while the object is active, so beforActive remembers the last active
-        // frame and the edge is found again after each re-enable.
+        // Update runs only while the object is active; OnDisable clears beforActive, so the edge
+        // is found again after each re-enable.
         nowActive = this.gameObject.activeSelf;
 
         if (!beforActive && nowActive)

@@ -24,6 +24,12 @@ public class GrowTreeSoundPlayer : MonoBehaviour
         player = GameObject.FindGameObjectWithTag("Player").transform.gameObject;
     }
 
+    // Update does not run while inactive, so the edge is reset here for the next activation.
+    private void OnDisable()
+    {
+        beforActive = false;
+    }
+
     // Update is called once per frame
     void Update()
     {

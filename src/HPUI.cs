@@ -69,8 +69,8 @@ public class HPUI : HPGage
         }
         else if (currentHP != beforeHP)
         {
-            // Gray leaves only turn green again when life is exactly 10.
-            for (int i = (9); i >= currentHP; i--)
+            // Gray leaves only turn green again when life is exactly 10; below 0 all are gray.
+            for (int i = (9); i >= Mathf.Max(currentHP, 0); i--)
             {
                 leafUI[i].color = Color.gray;
             }

@@ -49,9 +49,8 @@ public class PEnhancer : MonoBehaviour
         nowPos = transform.position;
         if (pState.isDuringPowerUp)
         {
-            // The drain is per physics step and assumes 60 steps per second, so sunPowerDownRate
-            // is per second only at that rate.
-            pStatus._sunPower -= pStatus.sunPowerDownRate / 60f;
+            // sunPowerDownRate is per second, so each physics step drains its share.
+            pStatus._sunPower -= pStatus.sunPowerDownRate * Time.fixedDeltaTime;
         }
     }
 

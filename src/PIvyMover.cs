@@ -108,12 +108,16 @@ public class PIvyMover : MonoBehaviour
     {
         nowPos = transform.position;
 
-        // Another component clears canMove to cancel movement; this stops the grapple and sets the
-        // flag back, so the cancel lasts one physics step.
+        // Another component clears canMove to cancel movement; this ends a running grapple (only
+        // then is canAttack set) and sets the flag back, so the cancel lasts one physics step.
         if(!pState.canMove)
         {
             StopIvyMove();
-            EndGrapple();
+            if(pState.canAttack)
+            {
+                EndGrapple();
+                ResetLastEnemy();
+            }
             pState.canMove = true;
             return;
         }
@@ -134,6 +138,7 @@ public class PIvyMover : MonoBehaviour
             {
                 if(!bossEnemy.canIvy)
                 {
+                    target.color = new Color(0.6f, 0.35f, 0.35f);
                     return;
                 }
             }
@@ -321,7 +326,7 @@ public class PIvyMover : MonoBehaviour
         // Speed multiplier clamped to 1..3: distance is how far past the acceleration start point
         // the player has travelled. Example: 40 units past gives (40*0.05)^2*0.25 = 1.0, and 80
         // units past gives 4*0.25... (80*0.05)^2*0.25 = 4, clamped to 3.
-        float speedRate = (float)Math.Max(1.0, Math.Min(3.0, Math.Pow(distance * 0.05, 2.0) * 0.25));
+        float speedRate = (float)Math.Max(1.0, Math.Min(3.0, Math.Pow(Math.Max(distance, 0.0) * 0.05, 2.0) * 0.25));
         // Maps speedRate 1..3 onto 0..1 for the wind loop volume, so wind is silent at base speed
         // and full at the cap.
         float windVol = Mathf.InverseLerp(1.0f, 3.0f, speedRate);
@@ -373,7 +378,7 @@ public class PIvyMover : MonoBehaviour
         atomSource.Play();
         atomLoopSource.Stop();
 
-        // The cooldown restarts every time a grapple ends, including forced ends from canMove.
+        // The cooldown restarts every time a grapple ends, including a running one ended by canMove.
         pStatus._grapplingCoolTime = pStatus.grapplingCoolTime;
     }
 
@@ -404,7 +409,7 @@ public class PIvyMover : MonoBehaviour
 
             try
             {
-                if (lastEnemy.CompareTag("Sheild"))
+                if (lastEnemy != null && lastEnemy.CompareTag("Sheild"))
                 {
                     if (lastEnemy.GetComponent<ShieldScript>().contactIvy)
                     {

@@ -120,18 +120,20 @@ public class PMover : MonoBehaviour
         pinosWalkSpeed = targetPos.magnitude;
         Vector3 moveDir = Quaternion.AngleAxis(Camera.main.transform.eulerAngles.y, Vector3.up) * input.normalized;
         float speed = 600f * Time.deltaTime;
+        Quaternion lookRotation = transform.rotation;
 
         // Same velocity-matching force as the grapple: mass times velocity gap over the fixed
         // step.
         rb.AddForce(rb.mass * targetPos / Time.fixedDeltaTime, ForceMode.Force);
 
-        // Facing changes only with clear stick input so small drift does not snap the rotation.
+        // Facing turns only with clear stick input so small drift does not turn it, at most speed
+        // degrees a step.
         if (moveDir.magnitude > 0.5f)
         {
-            transform.rotation = Quaternion.LookRotation(moveDir, Vector3.up);
+            lookRotation = Quaternion.LookRotation(moveDir, Vector3.up);
         }
 
-        transform.rotation = Quaternion.RotateTowards(transform.rotation, transform.rotation, speed);
+        transform.rotation = Quaternion.RotateTowards(transform.rotation, lookRotation, speed);
 
         
     }

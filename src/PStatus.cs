@@ -235,7 +235,9 @@ public class PStatus : MonoBehaviour, IDamage
                 canvas.fadeOut = false;
                 rb.velocity = Vector3.zero;
                 transform.position = respornPoint.position;
-                // A negative reduction of maxLife refills the HP gauge.
+                // Life is refilled again with the gauge, since a hit during the fade may have
+                // lowered it; a negative reduction of maxLife refills the HP gauge.
+                _life = maxLife;
                 hpGauge.PinosGaugeReduction(-maxLife, 1);
                 canvas.ResetEvent();
                 // isAlive returns only after the player has been moved, so falling checks do not

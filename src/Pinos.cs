@@ -366,7 +366,7 @@ public class Pinos : MonoBehaviour {
         if (isPowerUp == true)
         {
             // 光合成ゲージを減らしていく
-            this.nowSunPower -= this.gageDownRate / 60;
+            this.nowSunPower -= this.gageDownRate * Time.fixedDeltaTime;
         }
 
         SetReticle();
@@ -680,16 +680,17 @@ public class Pinos : MonoBehaviour {
 
         // 回転スピード上がる時の早さ
         float rotationSpeed = 600f * Time.deltaTime;
+        Quaternion lookRotation = transform.rotation;
         // 指定した方向へ一定方向に速度を変化させていく AddForce(力を加えるやつ)VelocityChangeは質量を無視して変化させられる
         rb.AddForce(rb.mass * speed / Time.fixedDeltaTime, ForceMode.Force);
         if (velocityDirection.magnitude > 0.5)
         {
             // 動いている方向と上方向の角度を作り その角度をぷれいやーに置き換える 欲求先の角度を指定、VelocityDirectionは正面方向を取ってVectorUpはRoll回転みたいなもの
-            transform.rotation = Quaternion.LookRotation(velocityDirection, Vector3.up);
+            lookRotation = Quaternion.LookRotation(velocityDirection, Vector3.up);
         }
 
             // 関数を呼び出した瞬間の角度に0に向かってスピードRotate／欲求先を一定スピードで繰り返すプレイヤーの角度（滑らかに移動）の角度を出力してくれる
-        transform.rotation = Quaternion.RotateTowards(transform.rotation, transform.rotation, rotationSpeed);
+        transform.rotation = Quaternion.RotateTowards(transform.rotation, lookRotation, rotationSpeed);
 
         // Footsteps play at most every 0.3 s, and only while grounded and moving.
         if (this.objSpeed >= 0.1f && this.footstepTimeCount >= 0.3f && isGrounded)
@@ -814,9 +815,10 @@ public class Pinos : MonoBehaviour {
  
     private void CalcStraightPos() {
         
-		// distDiff is how far the player has travelled past the first acceleratingDist units. For
-		// example, start 50, acceleratingDist 10 and current distance 20 give distDiff 20.
-		float distDiff = -acceleratingDist + grappleStartDist - Vector3.Distance(grapplePoint, nowPos);
+		// distDiff is how far the player has travelled past the first acceleratingDist units, 0
+		// before that. For example, start 50, acceleratingDist 10 and current distance 20 give
+		// distDiff 20.
+		float distDiff = Mathf.Max(0f, -acceleratingDist + grappleStartDist - Vector3.Distance(grapplePoint, nowPos));
         // speedRate = (distDiff × 0.05)² × 0.25, kept between 1 and 3. distDiff 20 gives 0.25,
         // which is raised to 1. distDiff 60 gives 2.25. distDiff 80 or more gives 3.
         float speedRate = (float) Math.Max(1, Math.Min(3, Math.Pow(distDiff * 0.05, 2) * 0.25));

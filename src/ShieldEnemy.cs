@@ -137,11 +137,6 @@ public class ShieldEnemy : Enemy
 			}));
 			}
 		}
-
-		if (Input.GetKeyDown(KeyCode.L))
-		{
-			StopMoving();
-		}
 	}
 
 	protected override void Update() 
@@ -153,6 +148,11 @@ public class ShieldEnemy : Enemy
 		{
 			// プレイヤーの方を向く
 			LookAtRotation();
+		}
+
+		if (Input.GetKeyDown(KeyCode.L))
+		{
+			StopMoving();
 		}
 	}
 	private void LookAtRotation()
@@ -236,6 +236,8 @@ public class ShieldEnemy : Enemy
 	private void StopMoving()
 	{
 		HardStopMove();
+		// Drops the patrol steps still waiting, so a later recovery starts the only loop.
+		StopAllCoroutines();
 		canMove = false;
 		Debug.Log("Stop");
 	}

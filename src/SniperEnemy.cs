@@ -87,12 +87,17 @@ public class SniperEnemy : Enemy
 				Debug.Log("2");
 				BulletLine();
 				Debug.Log("3");
-				// A new delayed coroutine starts each physics step spent in AttackBefore, so
-				// several can be pending at once.
-				StartCoroutine(DelayCoroutine(1.0f, () => {
-					LinerendererOn(false);
-					enemyState = EnemyState.Attack;
-				}));
+				// The line stays on for 1 s from the first step in AttackBefore; lineOn keeps the
+				// later steps from starting more delayed switches.
+				if (!lineOn)
+				{
+					lineOn = true;
+					StartCoroutine(DelayCoroutine(1.0f, () => {
+						LinerendererOn(false);
+						lineOn = false;
+						enemyState = EnemyState.Attack;
+					}));
+				}
 				break;
 			}
 			case EnemyState.Attack:
@@ -136,8 +141,8 @@ public class SniperEnemy : Enemy
 	// 弾を撃つ
 	private void ShootBullet()
 	{
-		// Fires only once the timer is below zero, then restarts the full interval.
-		if (attackTime >= 0)
+		// Fires only once the timer has run out, then restarts the full interval.
+		if (attackTime > 0)
 		{
 			return;
 		}

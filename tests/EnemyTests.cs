@@ -40,7 +40,10 @@ public class EnemyTests
         Assert.Equal(62f, World.Position("DummyEnemy").x, 1);
         World.Run("place Pinos 0 0 0\n60");
         Assert.InRange(World.Position("DummyEnemy").x, 60.5f, 61.5f);
-        World.Run("300");
+        // The player back in range while it returns: it holds instead of drifting past its start.
+        World.Run("place Pinos 64 0 40\n120");
+        Assert.InRange(World.Position("DummyEnemy").x, 60.5f, 61.5f);
+        World.Run("place Pinos 0 0 0\n300");
         Assert.InRange(World.Position("DummyEnemy").x, 60f, 60.55f);
         var hover = World.Find("DummyEnemy").GetComponentInChildren<CriWare.CriAtomSource>();
         Assert.True(hover.isPlaying);
@@ -61,8 +64,9 @@ public class EnemyTests
         Assert.True(World.Position("ShieldEnemy").x > 81.5f);
         World.Run("60");
         Assert.Equal(1, World.Count("] Stop"));
-        World.Run("330");
-        Assert.True(World.Count("] move") >= 2);
+        // One patrol loop after the recovery: the step pending at the edge was dropped.
+        World.Run("360");
+        Assert.Equal(2, World.Count("] move"));
         World.Run("place Pinos 80 30 3\n30");
         var patrol = World.Find("ShieldEnemy").transform;
         Vector3 toPlayer = World.Position("Pinos") - patrol.position;
@@ -141,10 +145,14 @@ public class EnemyTests
         Assert.True(Vector3.Distance(World.Position("Pinos"), line.positions[1]) < 0.01f);
         World.Run("60");
         Assert.False(line.enabled);
+        Assert.Equal(Enemy.EnemyState.AttackAffter, World.Get<SniperEnemy>("SniperEnemy").enemyState);
         var bullet = World.Find("Bullet(Clone)");
         Assert.True(Vector3.Dot(bullet.GetComponent<Rigidbody>().velocity.normalized, (World.Position("Pinos") - World.Position("ShootPoint")).normalized) > 0.9f);
         World.Run("120");
         Assert.Equal(1, World.Objects("Bullet(Clone)"));
+        // With no interval it still fires, once after each 1 s aim.
+        World.Load("Stage", "set SniperEnemy SniperEnemy.defAttackTime 0\nplace Pinos 60 0 40\n130");
+        Assert.Equal(2, World.Objects("Bullet(Clone)"));
     }
 
     [Fact]

@@ -192,6 +192,10 @@ public class PlayerTests
         Assert.Equal(Color.gray, World.Get<Image>("Leaf9").color);
         World.Run("set Pinos PStatus._life 10\n1");
         Assert.Equal(Color.green, World.Get<Image>("Leaf9").color);
+        // Below 0, as a 2-damage hit at life 1 leaves it, every leaf is gray and nothing throws.
+        World.Run("set Pinos PStatus._life -1\n1");
+        Assert.Equal(Color.gray, World.Get<Image>("Leaf0").color);
+        Assert.Equal(0, World.Count("Exception"));
     }
 
     [Fact]

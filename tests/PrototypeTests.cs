@@ -74,7 +74,7 @@ public class PrototypeTests
         Assert.True(World.Field<float>(Pinos(), "nowSunPower") > 105f);
         World.Run("130");
         Assert.Equal(0, Pinos().multiStrikeCount);
-        World.Run("place Pinos 20 0 5\n5\n40 Vertical=1");
+        World.Run("place Pinos 20 0 5\n5\n60 Vertical=1");
         Assert.Equal(9f, Pinos().life);
         Assert.Equal(0.9f, World.Get<Image>("HPGage/GreenGage").fillAmount, 3);
         World.Run("2 D I\n60");

@@ -26,6 +26,9 @@ public class SceneTests
         Assert.False(World.Get<PMover>("Pinos").enabled);
         Assert.StartsWith("Stage： 1.0", File.ReadAllText(Path.Combine(folder, "Testdate.txt")));
         World.Run("360");
+        // With no grapple to end, the freeze throws nothing and plays no landing sound.
+        Assert.Equal(0, World.Count("Exception"));
+        Assert.Equal(1, World.Count("SFX/Landing (cue 6)"));
         Assert.Equal(0f, Time.timeScale);
         Assert.True(World.Find("TitleButton").activeSelf && World.Find("NextButton").activeSelf && Cursor.visible);
         World.Run("click ProtoGoalMovie ProtoGoalMovie.Goal\n10");

@@ -373,6 +373,11 @@ namespace UnityEngine
             invokes.Add((target, method, Time.time + time, frame));
         }
 
+        internal static void CancelInvoke(MonoBehaviour target, string method)
+        {
+            invokes.RemoveAll(call => call.target == (object)target && call.method == method);
+        }
+
         private static void RunInvokes()
         {
             foreach (var call in invokes.ToArray())

@@ -512,9 +512,19 @@ namespace UnityEngine
             routine.done = true;
         }
 
+        public void StopAllCoroutines()
+        {
+            Engine.StopRoutines(this);
+        }
+
         public void Invoke(string methodName, float time)
         {
             Engine.AddInvoke(this, methodName, time);
+        }
+
+        public void CancelInvoke(string methodName)
+        {
+            Engine.CancelInvoke(this, methodName);
         }
     }
 
