@@ -117,7 +117,7 @@ public static partial class Scenes
         Zone("PassLeaf", "PassLeaf", 15f, 1f, 10f, 3f);
         Add<FogTest>(Zone("FogZone", "Untagged", 15f, 1f, 20f, 3f), "fogFlag", false);
         var mission = Ui("Mission", canvas);
-        Add<mtxet>(Zone("MissionArea", "Untagged", 15f, 1f, 30f, 3f), "mission", mission, "mission2", Ui("Mission2", canvas), "check", Ui("Check", canvas));
+        Add<MissionText>(Zone("MissionArea", "Untagged", 15f, 1f, 30f, 3f), "mission", mission, "mission2", Ui("Mission2", canvas), "check", Ui("Check", canvas));
 
         // Stage events: three trigger zones and one enemy-count condition.
         var animZone = Zone("AnimationEventZone", "Untagged", 30f, 1f, 0f, 3f);

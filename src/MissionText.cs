@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class mtxet : MonoBehaviour
+public class MissionText : MonoBehaviour
 {
     public GameObject mission;
     public GameObject mission2;
@@ -28,12 +28,11 @@ public class mtxet : MonoBehaviour
         if (other.gameObject.tag == "Player")
         {
             check.SetActive(true);
-            // Invoke by name calls the Destroy() method below, not Object.Destroy.
-            Invoke("Destroy", 3.0f);
+            Invoke("ShowNextMission", 3.0f);
         }
 
     }
-    void Destroy()
+    void ShowNextMission()
     {
         mission.SetActive(false);
         check.SetActive(false);
