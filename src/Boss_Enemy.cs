@@ -371,11 +371,7 @@ public class Boss_Enemy : Enemy
         yield return new WaitForSeconds(1.0f);
         MoveSomeSecondsByVec(-transform.forward, 1.0f);
         yield return new WaitForSeconds(1.5f);
-        Vector3 attackTreePos = pinosTreePos;
-        attackTreePos.y = 15.6f;
-        attackTreePos.z += 3.0f;
         bossTackleAreaEffect.SetActive(true);
-        // Only the charge target is used below; the local attackTreePos above is never read.
         this.attackTreePos = pinosTreePos;this.attackTreePos.y = -20;
         Vector3 vec = this.attackTreePos - transform.position;
         vec.Normalize();

@@ -101,9 +101,8 @@ public class CameraScript : MonoBehaviour
     private void ViewPoint()
     {
         // マウスの速度からカメラを回転させる
-        float sensitiveNum = sensitivity;
-        freeLookCamera.m_XAxis.Value += x * sensitiveNum;
+        freeLookCamera.m_XAxis.Value += x * sensitivity;
         // The Y axis gets 1/40 of the X gain and an inverted sign; at sensitivity 5 that is 0.125.
-        freeLookCamera.m_YAxis.Value += -y * (sensitiveNum / 40);
+        freeLookCamera.m_YAxis.Value += -y * (sensitivity / 40);
     }
 }

@@ -189,9 +189,7 @@ public class Enemy : MonoBehaviour,IDamage
     {
         // Input length is capped at 1, so moveSpeed is the top speed. For example, (3,0,0) with
         // moveSpeed 4 gives (4,0,0).
-        Vector3 power = Vector3.ClampMagnitude(vec, 1.0f) * moveSpeed;
-
-        movePower = power;
+        movePower = Vector3.ClampMagnitude(vec, 1.0f) * moveSpeed;
     }
 
     

@@ -789,8 +789,8 @@ public class Pinos : MonoBehaviour {
     for (int i = 0; i < ivyDivision; i++)
         {
             // 太郎次郎を均等に分けているよ〜
-            float tPrev = (float) 1 / (float) ivyDivision * (float) i;
-            float tNext = tPrev + (float)1 / (float)ivyDivision;
+            float tPrev = 1f / ivyDivision * i;
+            float tNext = tPrev + 1f / ivyDivision;
             // L(t)=p0(1-t)3+3p1t(1-t)2+ 3p2t2(1-t) + p3t3 みたいな感じでも表記できる
             Vector3 coordinatePrev = Mathf.Pow(1f - tPrev, 3) * beziTop
                 + 3 * tPrev * Mathf.Pow(1 - tPrev, 2) * beziControl_1
@@ -932,8 +932,8 @@ public class Pinos : MonoBehaviour {
 
         for (int i = 0; i < ivyDivision; i++)
         {
-            float tPrev = (float) 1 / (float) ivyDivision * (float) i;
-            float tNext = tPrev + (float)1 / (float)ivyDivision;
+            float tPrev = 1f / ivyDivision * i;
+            float tNext = tPrev + 1f / ivyDivision;
             Vector3 coordinatePrev = Mathf.Pow(1f - tPrev, 3) * beziTop
                 + 3 * tPrev * Mathf.Pow(1 - tPrev, 2) * beziControl_1
                 + 3 * tPrev * tPrev * (1 - tPrev) * beziControl_2
