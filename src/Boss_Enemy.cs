@@ -543,7 +543,7 @@ public class Boss_Enemy : Enemy
     public void CollisionBody()
     {
         Debug.Log("Body");
-        atomSource = soundMgr.GetCreatedPfCASource(playerObj.transform.position, 12);
+        atomSource = soundMgr.GetCreatedPfCASource(playerObj.transform.position, (int)SoundManager_01.SEType.SE_ATTACKED);
         atomSource.Play();
     }
 

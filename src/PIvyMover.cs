@@ -325,7 +325,7 @@ public class PIvyMover : MonoBehaviour
         distance = startableDist - distance;
         // Speed multiplier clamped to 1..3: distance is how far past the acceleration start point
         // the player has travelled. Example: 40 units past gives (40*0.05)^2*0.25 = 1.0, and 80
-        // units past gives 4*0.25... (80*0.05)^2*0.25 = 4, clamped to 3.
+        // units past gives (80*0.05)^2*0.25 = 4, clamped to 3.
         float speedRate = (float)Math.Max(1.0, Math.Min(3.0, Math.Pow(Math.Max(distance, 0.0) * 0.05, 2.0) * 0.25));
         // Maps speedRate 1..3 onto 0..1 for the wind loop volume, so wind is silent at base speed
         // and full at the cap.

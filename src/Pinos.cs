@@ -127,7 +127,7 @@ public class Pinos : MonoBehaviour {
     GameObject[] ivyPrefabs;
     GameObject[] ivyPrefabs2;
     GameObject isColObj;
-    Quaternion playreRot;
+    Quaternion playerRot;
     Rigidbody rb;
     Animator animator;
     Ray myRay;
@@ -505,7 +505,7 @@ public class Pinos : MonoBehaviour {
             // damage.
             if (isDuringGrapple)
             {
-                atomSource = soundMgr.GetCreatedPfCASource(nowPos, 12);
+                atomSource = soundMgr.GetCreatedPfCASource(nowPos, (int)SoundManager_01.SEType.SE_ATTACKED);
                 atomSource.Play();
                 Animation("BackRoling", true);
                 StartCoroutine(DelayCoroutine(0.2f, () => {
@@ -516,7 +516,7 @@ public class Pinos : MonoBehaviour {
             }
             else
             {
-                atomSource = soundMgr.GetCreatedPfCASource(nowPos, 15);
+                atomSource = soundMgr.GetCreatedPfCASource(nowPos, (int)SoundManager_01.SEType.SE_DAMAGED);
                 atomSource.Play();
                 // This expects every object tagged "Enemy" to carry an Enemy component.
                 this.Damage(collision.gameObject.GetComponent<Enemy>().attackPower);
@@ -551,7 +551,7 @@ public class Pinos : MonoBehaviour {
         // 落ち葉のグレーチング床に入った時
         if (other.gameObject.CompareTag("PassLeaf"))
         {
-            atomSource = soundMgr.GetCreatedPfCASource(nowPos, 18);
+            atomSource = soundMgr.GetCreatedPfCASource(nowPos, (int)SoundManager_01.SEType.SE_PASS);
             atomSource.Play();
         }
         
@@ -572,7 +572,7 @@ public class Pinos : MonoBehaviour {
     {
         if (other.gameObject.CompareTag("PassLeaf"))
         {
-            atomSource = soundMgr.GetCreatedPfCASource(nowPos, 18);
+            atomSource = soundMgr.GetCreatedPfCASource(nowPos, (int)SoundManager_01.SEType.SE_PASS);
             atomSource.Play();
         }
     }
@@ -762,7 +762,7 @@ public class Pinos : MonoBehaviour {
 			acceralationParticle.Play();
             
             // 滑空確立時のプレイヤーの回転を記憶し滑空終了時に元の回転にして蔦の先にいる状態を無くす
-            playreRot = Quaternion.AngleAxis(Camera.main.transform.eulerAngles.y, Vector3.up);
+            playerRot = Quaternion.AngleAxis(Camera.main.transform.eulerAngles.y, Vector3.up);
             transform.GetChild(0).gameObject.SetActive(false);
             atomSource = soundMgr.GetCreatedPfCASource(nowPos, 7);
             atomSource.Play();
@@ -854,7 +854,7 @@ public class Pinos : MonoBehaviour {
     // 力を加えたパーティクルを消す
     void EndGrapple() {
         // 滑空終了時にプレイヤーの回転を元に戻す
-        transform.rotation = playreRot;
+        transform.rotation = playerRot;
 		isDuringGrapple = false;
 		isAttackable = false;
         isCollisionOther = false;
