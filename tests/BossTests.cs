@@ -2,7 +2,7 @@ using Cinemachine;
 using UnityEngine;
 using Xunit;
 
-// J10, J24 to J29 and J33: the boss stage.
+// The boss stage.
 public class BossTests
 {
     private static Boss_Enemy Boss()

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J15 to J17: camera look and sensitivity, the pause menu and the FPS display in Stage.
+// Camera look and sensitivity, the pause menu and the FPS display in Stage.
 public class CameraMenuTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J18 to J23: the enemies of Stage.
+// The enemies of Stage.
 public class EnemyTests
 {
     [Fact]

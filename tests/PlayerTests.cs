@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J1 to J9: the player in Stage.
+// The player in Stage.
 public class PlayerTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J11 to J14: the prototype player Pinos, all in one class.
+// The prototype player Pinos, all in one class.
 public class PrototypeTests
 {
     private static Pinos Pinos()

@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// J39 to J43: goal, scene loading, the sound manager and the dropdown sample.
+// Goal, scene loading, the sound manager and the dropdown sample.
 public class SceneTests
 {
     [Fact]

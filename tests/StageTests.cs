@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J30 to J38: the checkpoint route, the target marker, events, gimmicks and effects of Stage.
+// The checkpoint route, the target marker, events, gimmicks and effects of Stage.
 public class StageTests
 {
     private static string[] Route()

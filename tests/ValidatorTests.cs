@@ -1,7 +1,7 @@
 using TMPro;
 using Xunit;
 
-// J44: the input validators, called as a TMP input field would, one typed character at a time.
+// The input validators, called as a TMP input field would, one typed character at a time.
 public class ValidatorTests
 {
     private static string Type(TMP_InputValidator validator, string keys, out int pos)
