@@ -57,7 +57,7 @@ public class Shield_Enemy : Enemy
     [SerializeField, ColorUsage(true, true)]
     Color inAttack;
 
-    MeshRenderer m;
+    MeshRenderer meshRenderer;
 
     void Awake()
     {
@@ -87,7 +87,7 @@ public class Shield_Enemy : Enemy
 
         anim = GetComponent<Animator>();
 
-        m = GetComponent<MeshRenderer>();
+        meshRenderer = GetComponent<MeshRenderer>();
     }
 
     // Update is called once per frame
@@ -186,7 +186,7 @@ public class Shield_Enemy : Enemy
 
             //--------------------------------------------------------
             case EnemyState.Move:
-                m.material.color = Color.white;
+                meshRenderer.material.color = Color.white;
                 eyeLight_R.OnEyeMatEmission();
                 eyeLight_L.OnEyeMatEmission();
                 anim.SetBool("move",true);
@@ -234,7 +234,7 @@ public class Shield_Enemy : Enemy
                 }
                 else if (isAttack)
                 {
-                    m.material.color = Color.yellow;
+                    meshRenderer.material.color = Color.yellow;
                     IsCounter();
                     isAttack = false;
                 }
@@ -243,7 +243,7 @@ public class Shield_Enemy : Enemy
             //--------------------------------------------------------
             case EnemyState.AttackAffter: //攻撃後の硬直時間
 
-                m.material.color = Color.white;
+                meshRenderer.material.color = Color.white;
                 afterAttack = false;
 
                 // The state stays here until FalseEndAttack clears endAttack. With all four flags
